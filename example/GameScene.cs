@@ -1,0 +1,9 @@
+namespace Example
+{
+    internal static class GameScene
+    {
+        public static void Build()
+        {
+        }
+    }
+}

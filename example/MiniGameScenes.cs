@@ -1,0 +1,13 @@
+namespace Example
+{
+    internal static class MiniGameScenes
+    {
+        public static void BuildFlappyDunk()
+        {
+        }
+
+        public static void BuildTheDefender()
+        {
+        }
+    }
+}

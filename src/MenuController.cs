@@ -1,0 +1,51 @@
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// The menu: the page of each play mode, the stars collected and the coin labels.
+/// </summary>
+public class MenuController : MonoBehaviour
+{
+    public static MenuController Instance { get; set; }
+
+    /// <summary>
+    /// One page per mode, from mode -1 (story) at index 0.
+    /// </summary>
+    [SerializeField]
+    private GameObject[] modePages;
+
+    [SerializeField]
+    private TextMeshProUGUI[] coinBoards;
+
+    private void Awake()
+    {
+        Instance = this;
+    }
+
+    private void Start()
+    {
+        UpdateAllCoinBoard(PlayerPrefs.GetInt("Coin", 0));
+    }
+
+    public void ChangeToMode(int mode)
+    {
+        PlayerPrefs.SetInt("Mode", mode);
+        for (int i = 0; i < modePages.Length; i++)
+        {
+            modePages[i].SetActive(i == mode + 1);
+        }
+    }
+
+    public int GetTotalStar()
+    {
+        return PlayerPrefs.GetInt("TotalStar", 0);
+    }
+
+    public void UpdateAllCoinBoard(int coin)
+    {
+        for (int i = 0; i < coinBoards.Length; i++)
+        {
+            coinBoards[i].text = coin + "<sprite=2>";
+        }
+    }
+}
