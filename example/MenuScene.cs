@@ -38,16 +38,18 @@ namespace Example
             GameObject wheelObject = Make("SpinWheel");
             SpinWheelController wheel = Add<SpinWheelController>(wheelObject, "wheel", Panel("Wheel", canvas, false));
 
-            GameObject[] steps = Enumerable.Range(0, 9).Select(i => Panel("TutorialStep" + i, canvas, false)).ToArray();
+            GameObject tutorial = Make("MenuTutorial", canvas);
+            Transform t = tutorial.transform;
+            GameObject[] steps = Enumerable.Range(0, 9).Select(i => Panel("TutorialStep" + i, t, false)).ToArray();
             Make("Arrow", steps[4].transform);
             Transform hint = Make("Hint", steps[4].transform).transform;
             Make("Hand", hint);
             Make("HandTap", hint);
-            Add<MenuTutorial>(Make("MenuTutorial"),
-                "skipBtn", Panel("SkipButton", canvas, false),
-                "bg", Panel("TutorialBackground", canvas, false),
-                "nextBtn", Panel("NextButton", canvas, false),
-                "panel", Panel("TutorialPanel", canvas, false),
+            Add<MenuTutorial>(tutorial,
+                "skipBtn", Panel("SkipButton", t, false),
+                "bg", Panel("TutorialBackground", t, false),
+                "nextBtn", Panel("NextButton", t, false),
+                "panel", Panel("TutorialPanel", t, false),
                 "tutorials", steps,
                 "spinWheel", wheel);
 
