@@ -12,6 +12,14 @@ namespace Example
     {
         public static void BuildIntro()
         {
+            GameScene.MainCamera(null);
+            GameObject bird = Make("Bird", null, 0.5f, -1);
+            Add<SpriteRenderer>(bird);
+            GameObject eagle = Make("Eagle", null, -1, 2);
+            Add<Animator>(eagle);
+            Add<Eagle>(eagle);
+            GameScene.Effects(null);
+            Add<IntroController>(Make("IntroController"), "bird", bird.transform, "hurtSFX", Clip("hurt"));
         }
 
         public static void BuildFacebookExample()
