@@ -37,6 +37,7 @@ namespace UnityEngine
             Errors.Clear();
             PlayerPrefs.DeleteAll();
             Time.Reset();
+            Random.InitState(0);
             Input.Clear();
             Application.isMobilePlatform = false;
             Application.targetFrameRate = -1;
