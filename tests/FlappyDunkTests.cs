@@ -8,9 +8,8 @@ namespace Tests
     {
         private static void StartRound(params string[] prefs)
         {
-            Boot("Intro");
-            Run(prefs);
-            Run("load MiniGame_FlappyDunk", "call MiniGame_FlappyDunk_GameController ActiveGame", "wait 1");
+            Load("MiniGame_FlappyDunk", prefs);
+            Run("call MiniGame_FlappyDunk_GameController ActiveGame", "wait 1");
         }
 
         private static void Pass(int times)

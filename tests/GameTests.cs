@@ -9,9 +9,8 @@ namespace Tests
     {
         internal static void StartRound(params string[] prefs)
         {
-            Boot("Intro");
-            Run(prefs);
-            Run("load Game", "call GameController ActiveGame", "wait 1");
+            Load("Game", prefs);
+            Run("call GameController ActiveGame", "wait 1");
         }
 
         private static Rigidbody2D Body(string name = "Player") => Find(name).GetComponent<Rigidbody2D>();

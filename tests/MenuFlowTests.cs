@@ -6,12 +6,7 @@ namespace Tests
 {
     public class MenuFlowTests : SceneTest
     {
-        private static void LoadMenu(params string[] prefs)
-        {
-            Boot("Intro");
-            Run(prefs);
-            Run("load Menu");
-        }
+        private static void LoadMenu(params string[] prefs) => Load("Menu", prefs);
 
         [Fact]
         public void EffectStoreSelectsOwnedEffectsAndGivesOneFreeTrial()

@@ -1,5 +1,5 @@
 using System;
-using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -10,10 +10,8 @@ namespace Tests
     {
         private static void LoadMenu(params string[] prefs)
         {
-            Boot("Intro");
-            Run("pref MenuTutorial 1");
-            Run(prefs);
-            Run("load Menu", "frames 2");
+            Load("Menu", prefs.Append("pref MenuTutorial 1").ToArray());
+            Run("frames 2");
         }
 
         [Fact]

@@ -27,6 +27,14 @@ namespace Tests
 
         protected static void Boot(string scene) => Commands.Boot(scene);
 
+        /// <summary>Loads a scene after setting the prefs that it reads at its start.</summary>
+        protected static void Load(string scene, params string[] prefs)
+        {
+            Boot("Intro");
+            Run(prefs);
+            Run("load " + scene);
+        }
+
         protected static void Run(params string[] lines)
         {
             foreach (string line in lines)

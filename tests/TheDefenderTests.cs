@@ -6,11 +6,7 @@ namespace Tests
 {
     public class TheDefenderTests : SceneTest
     {
-        private static void LoadDefender()
-        {
-            Boot("Intro");
-            Run("pref MiniGameTheDefender_Tutorial 1", "load MiniGame_TheDefender");
-        }
+        private static void LoadDefender() => Load("MiniGame_TheDefender", "pref MiniGameTheDefender_Tutorial 1");
 
         private static MiniGame_EagleAttack_EagleController Send(string group, params int[] slots)
         {
