@@ -24,21 +24,19 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
+
 
     public class BannerView
     {
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            UnitId = adUnitId;
         }
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
-        public string UnitId { get; }
         public bool IsShowing { get; private set; }
 
         public void LoadAd(AdRequest request) => OnAdLoaded?.Invoke(this, EventArgs.Empty);

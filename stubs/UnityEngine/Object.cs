@@ -36,11 +36,6 @@ namespace UnityEngine
             go.transform.root.gameObject.keep = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return World.Components<T>().FirstOrDefault(c => !(c is Component k) || k.gameObject.activeInHierarchy);
-        }
-
         public static bool operator ==(Object a, Object b)
         {
             bool aNull = a is null || a.destroyed;
@@ -116,26 +111,23 @@ namespace UnityEngine
             return components.OfType<T>().ToArray();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(type.IsInstanceOfType);
-        }
-
+        /// <summary>Depth first, on active objects only, as in Unity.</summary>
         public T GetComponentInChildren<T>()
         {
-            T found = GetComponent<T>();
-            if (found != null)
+            if (!activeInHierarchy)
             {
-                return found;
+                return default(T);
             }
+            T found = GetComponent<T>();
             foreach (Transform child in transform.children)
             {
-                if (child.gameObject.activeInHierarchy && (found = child.gameObject.GetComponentInChildren<T>()) != null)
+                if (found != null)
                 {
-                    return found;
+                    break;
                 }
+                found = child.gameObject.GetComponentInChildren<T>();
             }
-            return default(T);
+            return found;
         }
 
         public T GetComponentInParent<T>()
@@ -249,19 +241,9 @@ namespace UnityEngine
             return World.StartCoroutine(this, routine);
         }
 
-        public void StopAllCoroutines()
-        {
-            World.routines.RemoveAll(r => r.owner == this);
-        }
-
         public void Invoke(string methodName, float time)
         {
             World.invokes.Add(new World.Invocation { owner = this, method = methodName, due = Time.time + time });
-        }
-
-        public void CancelInvoke()
-        {
-            World.invokes.RemoveAll(i => i.owner == this);
         }
     }
 

@@ -51,7 +51,6 @@ namespace UnityEngine
     {
         public bool isTrigger { get; set; }
         public PhysicsMaterial2D sharedMaterial { get; set; }
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
         internal virtual Vector2 Size => Vector2.zero;
     }
 

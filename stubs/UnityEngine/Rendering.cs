@@ -66,7 +66,6 @@ namespace UnityEngine
 
         public static Camera main => World.Components<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera") && c.gameObject.activeInHierarchy);
 
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5;
 
         private float PixelsPerUnit => ScreenHeight / (2 * orthographicSize);
