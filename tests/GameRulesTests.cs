@@ -36,6 +36,24 @@ namespace Tests
         }
 
         [Fact]
+        public void NextPickupIsPlacedAheadOfTheClimbingBirdUnlessBoosting()
+        {
+            StartRound();
+            var blocks = Get<BlockGenerator>();
+            float root = Find("Player").transform.position.y + 5;
+            blocks.isBoosting = true;
+            blocks.rootItem = root;
+            Run("frames 1");
+            Assert.False(Shown("ItemShield"));
+
+            blocks.isBoosting = false;
+            Run("frames 1");
+            Assert.True(Shown("ItemShield"));
+            Assert.Equal(root, Find("ItemShield").transform.position.y);
+            Assert.Equal(root + 8, blocks.rootItem);
+        }
+
+        [Fact]
         public void KeyOutsideStoryModeIsOnlyTaken()
         {
             StartRound("pref Mode 0");
