@@ -138,6 +138,9 @@ namespace Tests
             Run("call GameController ContinueClick", "call GameController ContinueClick");
             Assert.Equal(2, Facebook.Unity.FB.LoggedEvents.FindAll(e => e.Name == "AD_CLICK").Count);
             Assert.True(Shown("ResultUI"));
+
+            Run("call GameController Home", "frames 1");
+            Assert.Equal("Menu", Host.SceneName);
         }
 
         [Fact]
