@@ -17,7 +17,7 @@ namespace Example
             GameObject rig = Make("CameraRig");
             Camera cam = MainCamera(rig.transform);
             GameObject spikeRow = Make("SpikeRow", rig.transform, 0, 4.8f, false);
-            Box<BoxCollider2D>(Make("TopSpike", spikeRow.transform, tag: "Spike"), 5, 0.4f);
+            Box(Make("TopSpike", spikeRow.transform, tag: "Spike"), 5, 0.4f);
             Add<CameraFlow>(rig, "cam", cam, "spikeRow", spikeRow);
 
             Transform canvas = Make("Canvas").transform;
@@ -56,7 +56,7 @@ namespace Example
         {
             GameObject wall = Make(name, null, x);
             wall.layer = LayerMask.NameToLayer("Wall");
-            Box<BoxCollider2D>(wall, 0.4f, 200);
+            Box(wall, 0.4f, 200);
         }
 
         private static void BuildPlayer()
@@ -64,7 +64,7 @@ namespace Example
             GameObject player = Make("Player", tag: "Player");
             player.transform.localScale = new Vector3(1.5f, 1.5f, 1);
             Add<Rigidbody2D>(player);
-            Box<BoxCollider2D>(player, 0.5f, 0.5f);
+            Box(player, 0.5f, 0.5f);
             Transform p = player.transform;
             GameObject deathLight = Make("DeathLight", p, active: false);
             Add<PlayerController>(player,
@@ -102,7 +102,7 @@ namespace Example
         {
             GameObject follower = Make("Follower", null, -1, 0);
             Add<Rigidbody2D>(follower);
-            Box<BoxCollider2D>(follower, 0.5f, 0.5f);
+            Box(follower, 0.5f, 0.5f);
             Add<BirdFollow>(follower,
                 "sr", Add<SpriteRenderer>(follower),
                 "deadSprites", Sprites("followerDead", 2),
@@ -117,15 +117,15 @@ namespace Example
             Transform blocks = Make("Blocks").transform;
             foreach (string name in new[] { "Block1", "Block6", "Collider", "Spear", "Laser" })
             {
-                Box<BoxCollider2D>(Make(name, blocks, 0, 30, tag: "Spike"));
+                Box(Make(name, blocks, 0, 30, tag: "Spike"));
             }
-            Box<BoxCollider2D>(Make("Spike", Make("SpikeGroup", blocks, 0, 32).transform, tag: "Spike"));
-            Box<BoxCollider2D>(Make("Hammer", Make("HammerArm", blocks, 0, 34).transform, tag: "Spike"));
-            Box<BoxCollider2D>(Make("Spike2", blocks, 0, 36, tag: "Spike2"));
-            Box<BoxCollider2D>(Make("Step1", blocks, 0, 38, tag: "Step"));
-            Box<BoxCollider2D>(Make("Step2", blocks, 0, 40, tag: "Step"));
+            Box(Make("Spike", Make("SpikeGroup", blocks, 0, 32).transform, tag: "Spike"));
+            Box(Make("Hammer", Make("HammerArm", blocks, 0, 34).transform, tag: "Spike"));
+            Box(Make("Spike2", blocks, 0, 36, tag: "Spike2"));
+            Box(Make("Step1", blocks, 0, 38, tag: "Step"));
+            Box(Make("Step2", blocks, 0, 40, tag: "Step"));
             GameObject spring = Make("Spring", blocks, 0, 42, tag: "Spring");
-            Box<BoxCollider2D>(spring);
+            Box(spring);
             Add<Animator>(spring);
 
             GameObject[] left = Enumerable.Range(0, 5).Select(i => Make("LeftSpike" + i, null, -2.3f, i - 2, false, "Spike")).ToArray();
@@ -150,7 +150,7 @@ namespace Example
         private static GameObject Pickup(string name, Transform parent, string tag, bool active)
         {
             GameObject go = Make(name, parent, 0, 20, active, tag);
-            Box<BoxCollider2D>(go, 0.5f, 0.5f, true);
+            Box(go, 0.5f, 0.5f, true);
             return go;
         }
 
@@ -160,19 +160,19 @@ namespace Example
             Cannon("SightCannon", true);
             GameObject box = Make("Box", null, 1, 50, tag: "Box");
             Add<Rigidbody2D>(box).isKinematic = true;
-            Box<BoxCollider2D>(box);
+            Box(box);
 
             foreach (bool self in new[] { false, true })
             {
                 GameObject flame = Make(self ? "SelfFlameThrower" : "FlameThrower", null, 0, 60);
                 Add<Animator>(flame);
-                Box<BoxCollider2D>(flame, 1, 1, true);
+                Box(flame, 1, 1, true);
                 Add<FlameThrowerController>(flame, "firePS", Add<ParticleSystem>(Make(flame.name + "Fire", flame.transform)), "isSelfActivated", self, "delay", 0.5f);
             }
 
             GameObject laser = Make("BigLaser", null, 0, 70);
             Add<Animator>(laser);
-            Box<BoxCollider2D>(laser, 5, 0.5f);
+            Box(laser, 5, 0.5f);
             Add<BigLaserController>(laser,
                 "laserSR", Add<SpriteRenderer>(laser),
                 "ps", Particles("LaserParticle", null, 2),
@@ -183,14 +183,14 @@ namespace Example
         {
             GameObject cannon = Make(name, null, -2, 80);
             Add<Animator>(cannon);
-            Box<BoxCollider2D>(cannon, 3, 3, true);
+            Box(cannon, 3, 3, true);
             Make(name + "Barrel", cannon.transform);
             Transform mark = Make(name + "ShootMark", cannon.transform, 0.5f).transform;
             for (int i = 0; i < 3; i++)
             {
                 GameObject sphere = Make(name + "Sphere" + i, mark, 0, 0, true, "Box");
                 Add<Rigidbody2D>(sphere).isKinematic = true;
-                Box<BoxCollider2D>(sphere, 0.3f, 0.3f);
+                Box(sphere, 0.3f, 0.3f);
             }
             Add<CannonShooter>(cannon, "shootOnSight", shootOnSight, "cannnonSFX", Clip("cannon"));
         }

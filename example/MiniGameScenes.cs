@@ -38,9 +38,9 @@ namespace Example
             for (int i = 0; i < 3; i++)
             {
                 Transform ring = Make("Ring" + i, null, 0, 0, false).transform;
-                Box<BoxCollider2D>(Make("Ring" + i + "Top", ring, 0, 0.6f, tag: "Spike"), 0.2f, 0.2f);
-                Box<BoxCollider2D>(Make("Ring" + i + "Bottom", ring, 0, -0.6f, tag: "Spike"), 0.2f, 0.2f);
-                Box<BoxCollider2D>(Make("Ring" + i + "Step", ring, tag: "Step"), 0.2f, 1, true);
+                Box(Make("Ring" + i + "Top", ring, 0, 0.6f, tag: "Spike"), 0.2f, 0.2f);
+                Box(Make("Ring" + i + "Bottom", ring, 0, -0.6f, tag: "Spike"), 0.2f, 0.2f);
+                Box(Make("Ring" + i + "Step", ring, tag: "Step"), 0.2f, 1, true);
                 rings.Add(ring);
 
                 Transform door = Make(i == 2 ? "Block12Door" : "Door" + i, null, 0, 0, false).transform;
@@ -54,7 +54,7 @@ namespace Example
                 doors.Add(door);
             }
             GameObject heart = Make("Heart", null, 0, 0, false, "Heart");
-            Box<BoxCollider2D>(heart, 0.5f, 0.5f, true);
+            Box(heart, 0.5f, 0.5f, true);
             Add<MiniGame_FlappyDunk_BlockGenerator>(Make("BlockGenerator"),
                 "player", p,
                 "heart", heart.transform,
@@ -117,7 +117,7 @@ namespace Example
                 {
                     GameObject ball = Make("Ball" + type + "_" + i, clump, 0, 0, false, "Ball" + type);
                     Add<Rigidbody2D>(ball).gravityScale = 0;
-                    Box<BoxCollider2D>(ball, 0.3f, 0.3f, true);
+                    Box(ball, 0.3f, 0.3f, true);
                     Add<MiniGameEagleAttack_Ball>(ball);
                 }
             }
@@ -134,7 +134,7 @@ namespace Example
                 "lightColors", new[] { new Color(1, 0, 0), new Color(0, 1, 0), new Color(0, 0, 1), new Color(1, 1, 0) });
 
             GameObject catcher = Make("BallCatcher", null, 0, 7);
-            Box<BoxCollider2D>(catcher, 10, 1, true);
+            Box(catcher, 10, 1, true);
             Add<BallCatcher>(catcher);
 
             GameObject nest = Make("Nest", null, 0, -3);
@@ -168,7 +168,7 @@ namespace Example
         private static MiniGame_EagleAttack_EagleController Eagles(string name, Transform parent, bool isChest)
         {
             GameObject group = Make(name, parent, 0, 6, false);
-            Box<BoxCollider2D>(group, 2, 1, true);
+            Box(group, 2, 1, true);
             GameObject[] slots = Enumerable.Range(0, 4).Select(i => Make(name + "Slot" + i, group.transform)).ToArray();
             return Add<MiniGame_EagleAttack_EagleController>(group, "eagles", slots, "isChest", isChest);
         }
