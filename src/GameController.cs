@@ -27,11 +27,6 @@ public class GameController : MonoBehaviour
         Instance = this;
     }
 
-    private void Start()
-    {
-        coinText.text = PlayerPrefs.GetInt("Coin", 0) + string.Empty;
-    }
-
     public void SetBird(int index)
     {
         hasFollower = true;
@@ -88,7 +83,6 @@ public class GameController : MonoBehaviour
             int chapter = PlayerPrefs.GetInt("Chapter", 1);
             int level = PlayerPrefs.GetInt("Level", 1);
             PlayerPrefs.SetInt("Chapter" + chapter + "Level" + level, 1);
-            FBManager.Instance.LogCompleteLevel(chapter, level);
             winUI.SetActive(true);
         }
     }
@@ -114,7 +108,6 @@ public class GameController : MonoBehaviour
         click = false;
         resultUI.SetActive(false);
         gameUI.SetActive(true);
-        FBManager.Instance.LogResurection();
         PlayerController.Instance.Resurect();
     }
 

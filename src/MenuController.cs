@@ -22,11 +22,6 @@ public class MenuController : MonoBehaviour
         Instance = this;
     }
 
-    private void Start()
-    {
-        UpdateAllCoinBoard(PlayerPrefs.GetInt("Coin", 0));
-    }
-
     public void ChangeToMode(int mode)
     {
         PlayerPrefs.SetInt("Mode", mode);

@@ -46,7 +46,6 @@ public class OfferManager : MonoBehaviour
         offerButton.SetActive(offers.Count > 0);
         messageText.text = current.message;
         offerPanel.SetActive(true);
-        FBManager.Instance.LogOpenOffer();
     }
 
     public void Active()
@@ -78,7 +77,6 @@ public class OfferManager : MonoBehaviour
         {
             EnergyManager.Instance.EnergyRefill(current.amount);
         }
-        FBManager.Instance.LogGetRewardBonus();
         current = null;
     }
 }

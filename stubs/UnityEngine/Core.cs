@@ -175,7 +175,6 @@ namespace UnityEngine
         public override bool keepWaiting => !Finish();
         public int bytesDownloaded => Finish() && download.Status == TaskStatus.RanToCompletion ? download.Result.Length : 0;
         public string text => bytesDownloaded > 0 ? System.Text.Encoding.UTF8.GetString(download.Result) : string.Empty;
-        public string error => Finish() && download.IsFaulted ? download.Exception.GetBaseException().Message : null;
 
         private bool Finish()
         {

@@ -196,21 +196,11 @@ namespace UnityEngine
         /// <summary>Calls a method by name on a behaviour, as Unity's messages do; an exception is logged, not thrown.</summary>
         internal static void Call(MonoBehaviour mb, string name, params object[] args)
         {
-            MethodInfo method = Methods(mb.GetType(), name).FirstOrDefault(m => m.GetParameters().Length == args.Length)
-                ?? Methods(mb.GetType(), name).FirstOrDefault(m => m.GetParameters().Length == 0);
-            if (method == null)
+            MethodInfo method = Methods(mb.GetType(), name).FirstOrDefault(m => m.GetParameters().Length == args.Length);
+            if (method != null)
             {
-                return;
+                Guard(() => method.Invoke(mb, args));
             }
-            object[] pass = method.GetParameters().Length == 0 ? new object[0] : args;
-            Guard(() =>
-            {
-                object result = method.Invoke(mb, pass);
-                if (result is IEnumerator e && (name == "Start" || name.StartsWith("OnTrigger") || name.StartsWith("OnCollision")))
-                {
-                    StartCoroutine(mb, e);
-                }
-            });
         }
 
         internal static void Guard(Action action)

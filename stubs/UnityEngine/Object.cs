@@ -172,17 +172,6 @@ namespace UnityEngine
                 World.Call(mb, methodName, value == null ? new object[0] : new[] { value });
             }
         }
-
-        public static GameObject Find(string name)
-        {
-            string[] path = name.Split('/');
-            GameObject go = World.objects.FirstOrDefault(o => o.name == path[0] && o.activeInHierarchy && (path.Length == 1 || o.transform.parent == null));
-            for (int i = 1; i < path.Length && go != null; i++)
-            {
-                go = go.transform.children.Select(c => c.gameObject).FirstOrDefault(o => o.name == path[i] && o.activeInHierarchy);
-            }
-            return go;
-        }
     }
 
     public class Component : Object
@@ -206,7 +195,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
         public bool CompareTag(string value) => gameObject.CompareTag(value);
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
