@@ -108,7 +108,7 @@ namespace Example
                     Host.Pause(a[0] == "pause");
                     break;
                 case "show":
-                    Console.Write(Show());
+                    Console.Write(a.Length > 0 ? Show(a[0]) : Show());
                     break;
                 default:
                     Console.WriteLine("Unknown command: " + words[0]);
@@ -124,6 +124,33 @@ namespace Example
                 .Select(t => t.gameObject.name + ": " + t.text).ToList();
             lines.Add("panels: " + string.Join(", ", Panels.Where(p => p != null && p.activeInHierarchy).Select(p => p.name)));
             return string.Join(Environment.NewLine, lines) + Environment.NewLine;
+        }
+
+        /// <summary>One object: active or not, its position, sprite, animator trigger and particles.</summary>
+        public static string Show(string name)
+        {
+            GameObject go = Find(name);
+            if (go == null)
+            {
+                return "No " + name + " in the scene." + Environment.NewLine;
+            }
+            var parts = new List<string> { go.activeInHierarchy ? "active" : "inactive", "position " + go.transform.position };
+            SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
+            if (sr != null)
+            {
+                parts.Add("sprite " + (sr.sprite == null ? "none" : sr.sprite.name) + (sr.enabled ? " shown" : " hidden"));
+            }
+            Animator animator = go.GetComponent<Animator>();
+            if (animator != null && animator.lastTrigger != null)
+            {
+                parts.Add("trigger " + animator.lastTrigger);
+            }
+            ParticleSystem particles = go.GetComponent<ParticleSystem>();
+            if (particles != null)
+            {
+                parts.Add("particles " + (particles.isPlaying ? "playing" : "stopped"));
+            }
+            return name + ": " + string.Join(", ", parts) + Environment.NewLine;
         }
 
         /// <summary>A button click or an animation event: the method on the first component of that type.</summary>

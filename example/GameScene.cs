@@ -30,8 +30,10 @@ namespace Example
                 "scoreText", Text("Score", gameUI.transform, "0"),
                 "coinText", Text("Coins", gameUI.transform));
 
-            Wall("LeftWall", -2.6f);
-            Wall("RightWall", 2.6f);
+            // A side-scroll level (story chapter 4) is wide: its walls stand far out.
+            float wallX = PlayerPrefs.GetInt("Mode", -1) == -1 && PlayerPrefs.GetInt("Chapter", 1) == 4 ? 20f : 2.6f;
+            Wall("LeftWall", -wallX);
+            Wall("RightWall", wallX);
             BuildPlayer();
             if (PlayerPrefs.GetInt("Follower", 0) == 1)
             {

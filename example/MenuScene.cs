@@ -14,12 +14,12 @@ namespace Example
         {
             Transform canvas = Make("Canvas").transform;
 
-            Add<MenuController>(Make("MenuController"),
+            MenuController menu = Add<MenuController>(Make("MenuController"),
                 "modePages", new[] { "StoryPage", "EndlessPage", "DarkPage", "SpikePage", "Mode3Page" }.Select(n => Panel(n, canvas, false)).ToArray(),
                 "coinBoards", new[] { Text("CoinBoard", canvas), Text("StoreCoinBoard", canvas) });
 
             Transform energy = Make("Energy", canvas).transform;
-            Add<EnergyManager>(Make("EnergyManager"),
+            EnergyManager energyManager = Add<EnergyManager>(Make("EnergyManager"),
                 "barText", Text("EnergyBar", energy),
                 "timerText", Text("EnergyTimer", energy),
                 "notifyText", Text("EnergyNotify", energy, active: false),
@@ -28,6 +28,7 @@ namespace Example
                 "heartImg", Image("HeartImage", energy, false),
                 "hearts", Panel("RefillHearts", energy, false),
                 "upgradeSFX", Clip("upgrade"));
+            Set(menu, "energyManager", energyManager);
 
             GameObject offerPanel = Panel("OfferPanel", canvas, false);
             Add<OfferManager>(Make("OfferManager"),

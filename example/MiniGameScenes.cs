@@ -101,7 +101,7 @@ namespace Example
             for (int clump = 0; clump < 4; clump++)
             {
                 Transform c = Make("Clump" + clump, holder).transform;
-                for (int group = 0; group < 4; group++)
+                for (int group = 0; group < 5; group++)
                 {
                     Eagles("Eagles" + clump + "_" + group, c, clump == 3);
                 }

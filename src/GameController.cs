@@ -27,6 +27,11 @@ public class GameController : MonoBehaviour
         Instance = this;
     }
 
+    private void Start()
+    {
+        coinText.text = PlayerPrefs.GetInt("Coin", 0) + string.Empty;
+    }
+
     public void SetBird(int index)
     {
         hasFollower = true;

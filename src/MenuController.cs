@@ -17,9 +17,24 @@ public class MenuController : MonoBehaviour
     [SerializeField]
     private TextMeshProUGUI[] coinBoards;
 
+    [SerializeField]
+    private EnergyManager energyManager;
+
     private void Awake()
     {
         Instance = this;
+    }
+
+    private void Start()
+    {
+        UpdateAllCoinBoard(PlayerPrefs.GetInt("Coin", 0));
+        ChangeToMode(PlayerPrefs.GetInt("Mode", -1));
+        int reward = PlayerPrefs.GetInt("MiniGameRewardEnergy", 0);
+        if (reward > 0)
+        {
+            PlayerPrefs.SetInt("MiniGameRewardEnergy", 0);
+            energyManager.EnergyRefill(reward);
+        }
     }
 
     public void ChangeToMode(int mode)

@@ -46,6 +46,7 @@ public class MiniGame_EagleAttack_EagleController : MonoBehaviour
         if (transform.localPosition.y <= nestY)
         {
             MiniGameEagleAttack_GameController.Instance.GameOver();
+            Dead();
         }
     }
 

@@ -41,14 +41,15 @@ namespace Tests
         [Fact]
         public void GemsStepsAndSpringsPayCoinsOncePerStep()
         {
-            StartRound();
+            StartRound("pref Coin 10");
+            Assert.Equal("10", Text("Coins"));
             Run("trigger Player Gem");
-            Assert.Equal(1, PlayerPrefs.GetInt("Coin"));
+            Assert.Equal(11, PlayerPrefs.GetInt("Coin"));
             Assert.False(Shown("Gem"));
 
             Run("collide Player Step1");
             int afterStep = PlayerPrefs.GetInt("Coin");
-            Assert.InRange(afterStep, 2, 3);
+            Assert.InRange(afterStep, 12, 13);
             Run("wait 0.6", "collide Player Step1");
             Assert.Equal(afterStep, PlayerPrefs.GetInt("Coin"));
 
@@ -158,7 +159,7 @@ namespace Tests
         }
 
         [Fact]
-        public void BoosterWindsUpBoostsAndMovesTheNextPickup()
+        public void BoosterWindsUpBoostsStopsAtTheWallAndMovesTheNextPickup()
         {
             StartRound();
             Run("trigger Player Booster", "frames 89");
@@ -168,12 +169,16 @@ namespace Tests
             Assert.True(Shown("SpeedLine"));
             Assert.Equal(6, Body().velocity.y, 3);
 
-            Run("touch 360 640 Began", "touch 500 640 Moved");
+            int score = int.Parse(Text("Score"));
+            Run("touch 360 640 Began", "touch 600 640 Moved");
             Assert.True(Body().velocity.x > 0);
-            Run("touch 500 640 Ended");
+            Run("wait 2");
+            Assert.InRange(Find("Player").transform.position.x, -2.4f, 2.4f);
+            Assert.InRange(int.Parse(Text("Score")), score, score + 1);
+            Run("touch 600 640 Ended");
             Assert.Equal(0, Body().velocity.x);
 
-            Run("wait 3.3");
+            Run("wait 1.3");
             Assert.False(Shown("SpeedLine"));
             Assert.Equal("False", Commands.Call("GameController", "isZoomOut").ToString());
             Assert.InRange(Get<BlockGenerator>().rootItem - Find("Player").transform.position.y, 19, 21);

@@ -80,10 +80,13 @@ namespace Tests
         [Fact]
         public void TutorialIsSkippedOnceChapterOneLevelThreeIsCleared()
         {
-            LoadMenu("pref Chapter1Level3 1");
+            LoadMenu("pref Chapter1Level3 1", "pref Coin 25", "pref Mode 1");
             Run("wait 2");
             Assert.Equal(1, PlayerPrefs.GetInt("MenuTutorial"));
             Assert.False(Shown("TutorialStep0"));
+            Assert.Equal("25<sprite=2>", Text("StoreCoinBoard"));
+            Assert.True(Shown("DarkPage"));
+            Assert.False(Shown("StoryPage"));
         }
 
         [Fact]

@@ -69,12 +69,15 @@ namespace Tests
         }
 
         [Fact]
-        public void BonusRefillGoesPastTheMaximum()
+        public void ClaimedMiniGameEnergyArrivesOnceAndGoesPastTheMaximum()
         {
-            LoadMenu();
-            Run("call EnergyManager EnergyRefill 3", "wait 0.5");
+            LoadMenu("pref MiniGameRewardEnergy 3");
+            Run("wait 0.5");
             Assert.Equal("15/15", Text("EnergyBar"));
             Run("wait 1");
+            Assert.Equal("18/15", Text("EnergyBar"));
+
+            Run("load Menu", "wait 2");
             Assert.Equal("18/15", Text("EnergyBar"));
         }
     }

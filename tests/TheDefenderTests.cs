@@ -105,6 +105,8 @@ namespace Tests
             LoadDefender();
             Run("call MiniGameEagleAttack_GameController ActiveGame", "wait 9");
             Assert.True(Shown("ResultUI"));
+            Assert.DoesNotContain(Host.Objects, o => o.activeSelf && o.transform.localPosition.y <= -2.5f
+                && o.GetComponent<MiniGame_EagleAttack_EagleController>() != null);
 
             Run("call MiniGameEagleAttack_GameController ContinueClick");
             Assert.False(Shown("ResultUI"));

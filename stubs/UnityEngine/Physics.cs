@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics: bodies fall by gravity and move by their velocity each frame,
-// colliders are axis-aligned boxes, and Raycast tests a segment against them. Contacts are not
-// simulated: the host sends the contact messages (Collision2D has a public constructor for that).
+// colliders are axis-aligned boxes, and Raycast tests a segment against them. A body with a solid
+// collider stops at the face of a solid collider on the Wall layer. Contacts are not simulated:
+// the host sends the contact messages (Collision2D has a public constructor for that).
 using System;
 using System.Linq;
 
@@ -113,9 +114,64 @@ namespace UnityEngine
                 if (rb.simulated && !rb.isKinematic && rb.gameObject.activeInHierarchy)
                 {
                     rb.velocity += new Vector2(0, Gravity * rb.gravityScale * dt);
-                    rb.transform.position += (Vector3)(rb.velocity * dt);
+                    Collider2D own = rb.GetComponent<Collider2D>();
+                    if (own == null || !own.enabled || own.isTrigger)
+                    {
+                        rb.transform.position += (Vector3)(rb.velocity * dt);
+                        continue;
+                    }
+                    Vector2 v = rb.velocity;
+                    float x = StopAtWall(own, true, v.x * dt);
+                    rb.transform.position += new Vector3(x, 0);
+                    float y = StopAtWall(own, false, v.y * dt);
+                    rb.transform.position += new Vector3(0, y);
+                    rb.velocity = new Vector2(x == v.x * dt ? v.x : 0, y == v.y * dt ? v.y : 0);
                 }
             }
+        }
+
+        /// <summary>The part of a move along one axis that keeps the body's box out of every solid wall box.</summary>
+        private static float StopAtWall(Collider2D body, bool alongX, float move)
+        {
+            Vector2 bodyCenter = body.transform.position;
+            Vector2 bodyHalf = HalfSize(body);
+            foreach (Collider2D wall in World.Components<Collider2D>())
+            {
+                if (wall == body || !wall.enabled || wall.isTrigger || !wall.gameObject.activeInHierarchy
+                    || wall.gameObject.layer != LayerMask.NameToLayer("Wall"))
+                {
+                    continue;
+                }
+                Vector2 wallCenter = wall.transform.position;
+                Vector2 wallHalf = HalfSize(wall);
+                float across = alongX ? Mathf.Abs(bodyCenter.y - wallCenter.y) - bodyHalf.y - wallHalf.y
+                    : Mathf.Abs(bodyCenter.x - wallCenter.x) - bodyHalf.x - wallHalf.x;
+                if (across >= 0)
+                {
+                    continue;
+                }
+                float b = alongX ? bodyCenter.x : bodyCenter.y;
+                float bh = alongX ? bodyHalf.x : bodyHalf.y;
+                float w = alongX ? wallCenter.x : wallCenter.y;
+                float wh = alongX ? wallHalf.x : wallHalf.y;
+                float gapAhead = (w - wh) - (b + bh);
+                float gapBehind = (w + wh) - (b - bh);
+                if (move > 0 && gapAhead >= -1e-4f && gapAhead < move)
+                {
+                    move = Mathf.Max(gapAhead, 0);
+                }
+                else if (move < 0 && gapBehind <= 1e-4f && gapBehind > move)
+                {
+                    move = Mathf.Min(gapBehind, 0);
+                }
+            }
+            return move;
+        }
+
+        private static Vector2 HalfSize(Collider2D c)
+        {
+            Vector3 scale = c.transform.localScale;
+            return new Vector2(c.Size.x * Mathf.Abs(scale.x), c.Size.y * Mathf.Abs(scale.y)) / 2;
         }
 
         /// <summary>The nearest enabled collider on the mask's layers that the segment from origin touches.</summary>
@@ -129,8 +185,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                Vector3 scale = c.transform.localScale;
-                Vector2 half = new Vector2(c.Size.x * Mathf.Abs(scale.x), c.Size.y * Mathf.Abs(scale.y)) / 2;
+                Vector2 half = HalfSize(c);
                 Vector2 center = c.transform.position;
                 float enter = 0;
                 float exit = distance;
