@@ -114,18 +114,17 @@ namespace UnityEngine
                 if (rb.simulated && !rb.isKinematic && rb.gameObject.activeInHierarchy)
                 {
                     rb.velocity += new Vector2(0, Gravity * rb.gravityScale * dt);
+                    Vector2 move = rb.velocity * dt;
                     Collider2D own = rb.GetComponent<Collider2D>();
-                    if (own == null || !own.enabled || own.isTrigger)
+                    if (own != null && own.enabled && !own.isTrigger)
                     {
-                        rb.transform.position += (Vector3)(rb.velocity * dt);
-                        continue;
+                        rb.transform.position += new Vector3(StopAtWall(own, true, move.x), 0);
+                        rb.transform.position += new Vector3(0, StopAtWall(own, false, move.y));
                     }
-                    Vector2 v = rb.velocity;
-                    float x = StopAtWall(own, true, v.x * dt);
-                    rb.transform.position += new Vector3(x, 0);
-                    float y = StopAtWall(own, false, v.y * dt);
-                    rb.transform.position += new Vector3(0, y);
-                    rb.velocity = new Vector2(x == v.x * dt ? v.x : 0, y == v.y * dt ? v.y : 0);
+                    else
+                    {
+                        rb.transform.position += (Vector3)move;
+                    }
                 }
             }
         }
@@ -133,8 +132,6 @@ namespace UnityEngine
         /// <summary>The part of a move along one axis that keeps the body's box out of every solid wall box.</summary>
         private static float StopAtWall(Collider2D body, bool alongX, float move)
         {
-            Vector2 bodyCenter = body.transform.position;
-            Vector2 bodyHalf = HalfSize(body);
             foreach (Collider2D wall in World.Components<Collider2D>())
             {
                 if (wall == body || !wall.enabled || wall.isTrigger || !wall.gameObject.activeInHierarchy
@@ -142,27 +139,14 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                Vector2 wallCenter = wall.transform.position;
-                Vector2 wallHalf = HalfSize(wall);
-                float across = alongX ? Mathf.Abs(bodyCenter.y - wallCenter.y) - bodyHalf.y - wallHalf.y
-                    : Mathf.Abs(bodyCenter.x - wallCenter.x) - bodyHalf.x - wallHalf.x;
-                if (across >= 0)
+                Vector2 offset = (Vector2)wall.transform.position - (Vector2)body.transform.position;
+                Vector2 reach = HalfSize(body) + HalfSize(wall);
+                float across = alongX ? Mathf.Abs(offset.y) - reach.y : Mathf.Abs(offset.x) - reach.x;
+                float along = alongX ? offset.x : offset.y;
+                float gap = Mathf.Abs(along) - (alongX ? reach.x : reach.y);
+                if (across < 0 && along * move > 0 && gap >= -1e-4f && gap < Mathf.Abs(move))
                 {
-                    continue;
-                }
-                float b = alongX ? bodyCenter.x : bodyCenter.y;
-                float bh = alongX ? bodyHalf.x : bodyHalf.y;
-                float w = alongX ? wallCenter.x : wallCenter.y;
-                float wh = alongX ? wallHalf.x : wallHalf.y;
-                float gapAhead = (w - wh) - (b + bh);
-                float gapBehind = (w + wh) - (b - bh);
-                if (move > 0 && gapAhead >= -1e-4f && gapAhead < move)
-                {
-                    move = Mathf.Max(gapAhead, 0);
-                }
-                else if (move < 0 && gapBehind <= 1e-4f && gapBehind > move)
-                {
-                    move = Mathf.Min(gapBehind, 0);
+                    move = move > 0 ? Mathf.Max(gap, 0) : -Mathf.Max(gap, 0);
                 }
             }
             return move;
