@@ -193,8 +193,8 @@ public class AdsManager : MonoBehaviour
     private void Interstitial_OnAdClosed(object sender, EventArgs e)
     {
         Debug.Log("ON INTERAD CLOSE");
-        // Another interstitial is loaded after one closes, so the next show has an ad ready.
-        LoadInterstitialAd();
+        // An interstitial is used up once shown, so a new one is made and loaded for the next show.
+        RequestInterstitialAd();
     }
 
     private void Interstitial_OnAdLoaded(object sender, EventArgs e)

@@ -30,7 +30,7 @@ public class CheckInternet : MonoBehaviour
     public bool CheckInternetAvailablity()
     {
         bool check = false;
-        
+        isDone = false;
        StartCoroutine(Check((bool isConnected) =>
         {
             if (isConnected)

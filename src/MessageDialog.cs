@@ -63,7 +63,9 @@ public class MessageDialog : MonoBehaviour {
 
     public void Hide()
     {
-        // Always restores time scale, undoing the freeze from ShowMessagePause.
+        // Always restores time scale, undoing the freeze from ShowMessagePause, or cancels that
+        // freeze if it is still to come.
+        CancelInvoke("Pause");
         Time.timeScale = 1;
         isShowing = false;
         gameObject.SetActive(false);

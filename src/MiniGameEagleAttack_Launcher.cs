@@ -225,11 +225,11 @@ public class MiniGameEagleAttack_Launcher : MonoBehaviour {
                         lastPos = pos;
                         // Aim points away from the drag, e.g. dragging below-left aims up-right.
                         Vector3 newDir = new Vector3(-lastPos.x + firstPos.x, -lastPos.y + firstPos.y);
-                        direction.z = Vector3.Angle(oy, newDir);
                         // Only drags below the pivot aim; a drag above it leaves the angle
                         // unchanged.
                         if (firstPos.y >= lastPos.y)
                         {
+                            direction.z = Vector3.Angle(oy, newDir);
                             if (firstPos.x > lastPos.x)
                                 direction.z = -direction.z;
                             if (!laserMoved)

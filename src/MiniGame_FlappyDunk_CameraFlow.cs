@@ -108,7 +108,7 @@ public class MiniGame_FlappyDunk_CameraFlow : MonoBehaviour
             // ease toward 1.2 units ahead of the player, keeping height.
             if(x1 <= x2 - 1)
             {
-                _transform.position += new Vector3(scrollSpeed, 0) * Time.smoothDeltaTime;
+                _transform.position += new Vector3(scrollSpeed, 0) * Time.deltaTime;
             }
             else
             {

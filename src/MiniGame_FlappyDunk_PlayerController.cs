@@ -254,6 +254,7 @@ public class MiniGame_FlappyDunk_PlayerController : MonoBehaviour
             }
             else
             {
+                isFlapping = false;
                 yield break;
             }
             

@@ -454,6 +454,7 @@ public class PlayerController : MonoBehaviour
 		{
 			if (!isActivated)
 			{
+				isFlapping = false;
 				yield break;
 			}
 
@@ -615,7 +616,7 @@ public class PlayerController : MonoBehaviour
 		// shrinks during the last half second.
 		while (timer > 0)
 		{
-			if (_transformBooster.localScale.x < 0.7f)
+			if (timer >= 0.5f && _transformBooster.localScale.x < 0.7f)
 			{
 				_transformBooster.localScale += new Vector3(0.2f, 0.2f);
 			}

@@ -109,8 +109,10 @@ namespace Tests
         public void ContinueGivesStoryModesAShield()
         {
             StartRound("pref Mode -1");
-            Run("collide Player Block1", "call GameController ContinueClick");
+            Run("tap", "collide Player Block1", "wait 0.5", "call GameController ContinueClick");
             Assert.True(Shown("GameUI"));
+            Run("tap");
+            Assert.Equal("flap0", Find("PlayerSprite").GetComponent<SpriteRenderer>().sprite.name);
             Assert.True(Find("ShieldBubble").GetComponent<SpriteRenderer>().enabled);
             Run("collide Player Block6");
             Assert.False(Shown("ResultUI"));

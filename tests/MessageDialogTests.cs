@@ -32,6 +32,9 @@ namespace Tests
 
             Run("call MessageDialog Hide");
             Assert.Equal(1, Time.timeScale);
+
+            Run("call MessageDialog ShowMessagePause paused", "wait 0.2", "call MessageDialog Hide", "wait 0.4");
+            Assert.Equal(1, Time.timeScale);
         }
     }
 }

@@ -49,8 +49,8 @@ namespace Tests
             Assert.Equal(7, PlayerPrefs.GetInt("InterstitialAdCount3"));
             Assert.Contains("LOADED\nShowBanner", Output);
 
-            Run("call Support ShowInterstitialAd");
-            Assert.Equal(1, InterstitialAd.ShownCount);
+            Run("call Support ShowInterstitialAd", "call Support ShowInterstitialAd");
+            Assert.Equal(2, InterstitialAd.ShownCount);
         }
 
         [Fact]

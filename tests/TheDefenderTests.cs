@@ -36,8 +36,10 @@ namespace Tests
             Assert.True(Shown("TutorialEagle"));
             Assert.NotEqual(0, Find("LauncherBarrel").transform.localEulerAngles.z);
 
-            Run("call MiniGameEagleAttack_Launcher Fire 1", "wait 0.3");
+            Run("touch 300 300 Moved", "call MiniGameEagleAttack_Launcher Fire 1", "wait 0.3");
             Assert.True(Shown("Ball1_0"));
+            Vector2 flight = Find("Ball1_0").GetComponent<Rigidbody2D>().velocity;
+            Assert.True(flight.x > 0 && flight.y > 0);
             Assert.Contains("[sound] fire", Output);
             Run("trigger TutorialEagle Ball1_0");
             Assert.Equal("1", Text("Score"));

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): no ad service is reached. A load
-// succeeds at once and raises OnAdLoaded; an interstitial that is shown then closes.
+// succeeds at once and raises OnAdLoaded; an interstitial that is shown then closes, and, as in the
+// SDK, is used up: it cannot load again.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -46,7 +47,7 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd
     {
-        private bool loaded;
+        private bool loaded, used;
 
         public InterstitialAd(string adUnitId)
         {
@@ -64,6 +65,11 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
+            if (used)
+            {
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
+                return;
+            }
             loaded = true;
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
@@ -75,6 +81,7 @@ namespace GoogleMobileAds.Api
             ShownCount++;
             UnityEngine.Debug.Log("[admob] interstitial " + UnitId + " shown");
             loaded = false;
+            used = true;
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }

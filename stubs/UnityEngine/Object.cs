@@ -233,6 +233,11 @@ namespace UnityEngine
         {
             World.invokes.Add(new World.Invocation { owner = this, method = methodName, due = Time.time + time });
         }
+
+        public void CancelInvoke(string methodName)
+        {
+            World.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
+        }
     }
 
     public class Transform : Component
